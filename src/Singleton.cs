@@ -7,7 +7,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour, new()
 	{
 		get
 		{
-			T instance = FindObjectOfType<T> ();
+			T instance = FindObjectOfType ( typeof ( T ) ) as T;
 			if ( instance == null )
 				instance = new GameObject ( typeof ( T ).Name ).AddComponent<T> ();
 			return instance;

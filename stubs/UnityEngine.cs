@@ -76,11 +76,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T FindObjectOfType<T> () where T : Component
-		{
-			return (T) FindObjectOfType ( typeof ( T ) );
-		}
-
 		public static T[] FindObjectsOfType<T> () where T : Component
 		{
 			List<T> found = new List<T> ();
