@@ -215,9 +215,9 @@ void Awake()
 					if ( control.name != "Engine ON/OFF" )
 						control.SetActive ( true );
 
-				// Volume is restored only when the Sound preference is 0; otherwise it stays muted
-				// after resume.
-				if ( PlayerPrefs.GetInt ( "Sound" ) == 0 )
+				// Volume is restored from the Music preference, as Start sets it; a Music
+				// preference of 1 keeps it muted after resume.
+				if ( PlayerPrefs.GetInt ( "Music" ) != 1 )
 					AudioListener.volume = 1f;
 				break;
 			
@@ -602,7 +602,7 @@ void Awake()
 
 		if ( PlayerPrefs.GetInt ( "Sound" ) == 0 ) {
 			bgMusic.Play();
-			bgMusic.loop = false;
+			bgMusic.loop = true;
 		}
 
 		// tempLevelTimer keeps the starting duration.
@@ -635,7 +635,7 @@ void Awake()
 			trailerShadow.GetComponent<FollowScript> ().followTransform = null ;
 
 			if(woodenStock != null){
-				woodenStockPrefab = Instantiate ( woodenStock , playerRef.transform.GetChild(0).position , Quaternion.Euler(playerRef.transform.GetChild(0).rotation.x , 0 , playerRef.transform.GetChild(0).rotation.z ) ) as GameObject;
+				woodenStockPrefab = Instantiate ( woodenStock , playerRef.transform.GetChild(0).position , Quaternion.Euler(playerRef.transform.GetChild(0).rotation.eulerAngles.x , 0 , playerRef.transform.GetChild(0).rotation.eulerAngles.z ) ) as GameObject;
 			}
 
 		cameraObj.SetActive(true);

@@ -354,6 +354,16 @@ namespace UnityEngine
 				w = (float) ( cx * cy * cz + sx * sy * sz )
 			};
 		}
+
+		// The degrees that Euler takes back.
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				double d = 180 / Math.PI;
+				return new Vector3 ( (float) ( Math.Asin ( Math.Clamp ( 2 * ( w * x - y * z ), -1, 1 ) ) * d ), (float) ( Math.Atan2 ( 2 * ( x * z + w * y ), 1 - 2 * ( x * x + y * y ) ) * d ), (float) ( Math.Atan2 ( 2 * ( x * y + w * z ), 1 - 2 * ( x * x + z * z ) ) * d ) );
+			}
+		}
 	}
 
 	public class HideInInspector : Attribute { }

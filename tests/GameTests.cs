@@ -140,7 +140,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void resumeKeepsTheEngineButtonHiddenAndSoundDecidesTheVolume ()
+	public void resumeKeepsTheEngineButtonHiddenAndMusicDecidesTheVolume ()
 	{
 		GameControllerScript c = playing ( 1 );
 		c.pauseGame ();
@@ -148,6 +148,11 @@ public class GameTests
 		c.pauseElements ( 2 );
 		Assert.Equal ( 5, controlsShown ( c ) );
 		Assert.False ( c.controls [ c.engineButton ].activeSelf );
+		Assert.Equal ( 1f, AudioListener.volume );
+		c.pauseGame ();
+		PlayerPrefs.SetInt ( "Music", 1 );
+		PlayerPrefs.SetInt ( "Sound", 0 );
+		c.pauseElements ( 2 );
 		Assert.Equal ( 0f, AudioListener.volume );
 	}
 
