@@ -457,10 +457,9 @@ void Awake()
 
 			// counter is a percentage of screen width. At 50 the truck icon sits at mid-screen and
 			// the blue fill covers the left half.
-			float b = counter;
 			GUI.DrawTexture (new Rect (0, (Screen.height * 0.9f), Screen.width, (Screen.height * 0.1f)), blackBG);
-			GUI.DrawTexture (new Rect ((b / 100) * Screen.width, (Screen.height * 0.9f), (Screen.width * 0.1f), (Screen.height * 0.1f)), truck);
-			GUI.DrawTexture (new Rect (0, (Screen.height * 0.9f), (b / 100) * Screen.width, (Screen.height * 0.1f)), blueBG);
+			GUI.DrawTexture (new Rect ((counter / 100) * Screen.width, (Screen.height * 0.9f), (Screen.width * 0.1f), (Screen.height * 0.1f)), truck);
+			GUI.DrawTexture (new Rect (0, (Screen.height * 0.9f), (counter / 100) * Screen.width, (Screen.height * 0.1f)), blueBG);
 
 			break;
 
