@@ -629,7 +629,7 @@ void Awake()
 		StartCoroutine ( insDeley () );
 
 		if(isTrailer == true)
-		trailerShadow.GetComponent<FollowScript> ().followObject (playerRef.transform.FindChild ("Cargo_Box").FindChild ("TrailerShadowPoint").transform , true);
+		trailerShadow.GetComponent<FollowScript> ().followObject (playerRef.transform.FindChild ("Cargo_Box").FindChild ("TrailerShadowPoint") , true);
 		else if(trailerShadow)
 			trailerShadow.GetComponent<FollowScript> ().followTransform = null ;
 
